@@ -1,0 +1,343 @@
+using UnityEngine;
+
+/// <summary>
+/// Yes is 0, so default(AN_Bool) and an unset field read as Yes.
+/// </summary>
+public enum AN_Bool
+{
+    Yes,
+    No
+}
+
+public enum AN_CameraCaptureType
+{
+    Thumbnail,
+    FullSizePhoto
+}
+
+public enum AN_InAppType
+{
+    Consumable,
+    NonConsumable,
+    Subscription
+}
+
+public enum AN_LicenseRequestResult
+{
+    RESULT_LICENSED,
+    RESULT_RETRY,
+    RESULT_NOT_LICENSED,
+    ERROR_CHECK_IN_PROGRESS,
+    ERROR_INVALID_PACKAGE_NAME,
+    ERROR_INVALID_PUBLIC_KEY,
+    ERROR_MISSING_PERMISSION,
+    ERROR_NON_MATCHING_UID,
+    ERROR_NOT_MARKET_MANAGED,
+    ERROR_UNKNOWN
+}
+
+public enum AN_PlusBtnAnnotation
+{
+    ANNOTATION_NONE,
+    ANNOTATION_BUBBLE,
+    ANNOTATION_INLINE
+}
+
+public enum AN_PlusBtnSize
+{
+    SIZE_SMALL,
+    SIZE_MEDIUM,
+    SIZE_TALL,
+    SIZE_STANDARD
+}
+
+public enum AN_SoomlaEventType
+{
+    /// <summary>
+    /// Numbering starts at 1, so 0 names no member.
+    /// </summary>
+    SOOMLA_EVENT_STARTED = 1,
+    SOOMLA_EVENT_FINISHED,
+    SOOMLA_EVENT_CNACELED,
+    SOOMLA_EVENT_FAILED,
+}
+
+public enum AN_SoomlaSocialProvider
+{
+    FACEBOOK = 1,
+    TWITTER,
+    GOOGLE,
+    INSTAGRAM,
+}
+
+public enum AdroidActivityResultCodes
+{
+    /// <summary>
+    /// These match Android's Activity result codes, where OK is -1.
+    /// </summary>
+    RESULT_OK = -1,
+    RESULT_CANCELED = 0,
+    RESULT_FIRST_USER = 1
+}
+
+public enum AndroidCameraImageFormat
+{
+    JPG,
+    PNG
+}
+
+public enum AndroidDialogResult
+{
+    YES,
+    NO,
+    RATED,
+    REMIND,
+    DECLINED,
+    CLOSED
+}
+
+/// <summary>
+/// Months are zero-based like java.util.Calendar, so JANUARY is 0.
+/// </summary>
+public enum AndroidMonth
+{
+    JANUARY,
+    FEBRUARY,
+    MARCH,
+    APRIL,
+    MAY,
+    JUNE,
+    JULY,
+    AUGUST,
+    SEPTEMBER,
+    OCTOBER,
+    NOVEMBER,
+    DECEMBER
+}
+
+public static class Constants
+{
+    /// <summary>
+    /// 2^-23, the gap between 1 and the next larger float.
+    /// </summary>
+    public const float FLT_EPSILON = 1.192093E-07f;
+}
+
+public enum FBAppRequestActionType
+{
+    Send,
+    AskFor,
+    Turn,
+    Undefined
+}
+
+public enum FBAppRequestState
+{
+    Pending,
+    Deleted
+}
+
+public enum FacebookProfileImageSize
+{
+    large,
+    normal,
+    small,
+    square
+}
+
+/// <summary>
+/// Starts at 1, so default(GADBannerSize) names no size.
+/// </summary>
+public enum GADBannerSize
+{
+    BANNER = 1,
+    SMART_BANNER = 2,
+    FULL_BANNER = 3,
+    LEADERBOARD = 4,
+    MEDIUM_RECTANGLE = 5
+}
+
+public enum GADInAppResolution
+{
+    RESOLUTION_SUCCESS,
+    RESOLUTION_FAILURE,
+    RESOLUTION_INVALID_PRODUCT,
+    RESOLUTION_CANCELLED
+}
+
+/// <summary>
+/// Values do not follow declaration order. 0 is FRIENDS, so an unset field means friends.
+/// </summary>
+public enum GK_CollectionType
+{
+    GLOBAL = 1,
+    FRIENDS = 0
+}
+
+public enum GK_InviteRecipientResponse
+{
+    Accepted,
+    Declined,
+    Failed,
+    Incompatible,
+    UnableToConnect,
+    NoAnswer
+}
+
+public enum GK_MatchSendDataMode
+{
+    RELIABLE,
+    UNRELIABLE
+}
+
+public enum GK_MatchType
+{
+    TurnBased,
+    RealTime
+}
+
+public enum GK_PhotoSize
+{
+    GKPhotoSizeSmall,
+    GKPhotoSizeNormal
+}
+
+public enum GK_PlayerConnectionState
+{
+    Unknown,
+    Connected,
+    Disconnected
+}
+
+public enum GK_TimeSpan
+{
+    /// <summary>
+    /// Listed in reverse numeric order. An int 0 casts to TODAY.
+    /// </summary>
+    ALL_TIME = 2,
+    WEEK = 1,
+    TODAY = 0
+}
+
+public enum GK_TurnBasedMatchOutcome
+{
+    None,
+    Quit,
+    Won,
+    Lost,
+    Tied,
+    TimeExpired,
+    First,
+    Second,
+    Third,
+    Fourth
+}
+
+public enum GK_TurnBasedMatchStatus
+{
+    Unknown,
+    Open,
+    Ended,
+    Matching
+}
+
+public enum GK_TurnBasedParticipantStatus
+{
+    Unknown,
+    Invited,
+    Declined,
+    Matching,
+    Active,
+    Done
+}
+
+public enum GPAchievementState
+{
+    STATE_UNLOCKED,
+    STATE_REVEALED,
+    STATE_HIDDEN
+}
+
+public enum GPAchievementType
+{
+    TYPE_STANDARD,
+    TYPE_INCREMENTAL
+}
+
+public enum GPBoardTimeSpan
+{
+    ALL_TIME = 2,
+    WEEK = 1,
+    TODAY = 0
+}
+
+public enum GPCollectionType
+{
+    GLOBAL,
+    FRIENDS
+}
+
+public enum GPConnectionState
+{
+    STATE_UNCONFIGURED,
+    STATE_DISCONNECTED,
+    STATE_CONNECTING,
+    STATE_CONNECTED
+}
+
+public enum GPGameRequestType
+{
+    TYPE_GIFT = 1,
+    TYPE_WISH = 2
+}
+
+public enum GPLogLevel
+{
+    VERBOSE,
+    INFO,
+    WARNING,
+    ERROR
+}
+
+/// <summary>
+/// Codes are explicit and have gaps, such as 8–13. Casting an unlisted code gives an unnamed value.
+/// </summary>
+public enum GP_AppStateStatusCodes
+{
+    STATUS_OK = 0,
+    STATUS_INTERNAL_ERROR = 1,
+    STATUS_CLIENT_RECONNECT_REQUIRED = 2,
+    STATUS_NETWORK_ERROR_STALE_DATA = 3,
+    STATUS_NETWORK_ERROR_NO_DATA = 4,
+    STATUS_NETWORK_ERROR_OPERATION_DEFERRED = 5,
+    STATUS_NETWORK_ERROR_OPERATION_FAILED = 6,
+    STATUS_DEVELOPER_ERROR = 7,
+    STATUS_INTERRUPTED = 14,
+    STATUS_TIMEOUT = 15,
+    STATUS_WRITE_OUT_OF_DATE_VERSION = 2000,
+    STATUS_WRITE_SIZE_EXCEEDED = 2001,
+    STATUS_STATE_KEY_NOT_FOUND = 2002,
+    STATUS_STATE_KEY_LIMIT_EXCEEDED = 2003
+}
+
+public enum GP_GamesActivityResultCodes
+{
+    RESULT_OK = -1,
+    RESULT_CANCELED = 0,
+    RESULT_FIRST_USER = 1,
+    /// <summary>
+    /// Game-specific codes start at 10001, above the shared Activity codes.
+    /// </summary>
+    RESULT_RECONNECT_REQUIRED = 10001,
+    RESULT_SIGN_IN_FAILED = 10002,
+    RESULT_LICENSE_FAILED = 10003,
+    RESULT_APP_MISCONFIGURED = 10004,
+    RESULT_LEFT_ROOM = 10005,
+    RESULT_NETWORK_FAILURE = 10006,
+    RESULT_SEND_REQUEST_FAILED = 10007,
+    RESULT_INVALID_ROOM = 10008
+}
+
+public class ScoresController : BaseBehaviourScript
+{
+}

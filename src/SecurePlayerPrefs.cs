@@ -1,0 +1,86 @@
+using UnityEngine;
+using System.Security.Cryptography;
+using System.Text;
+using System;
+ 
+public static class SecurePlayerPrefs
+{
+	
+	const string privateKey ="YOUR_PRIVATE_KEY";
+	
+	public static void SetString (string key, string value, string password=privateKey)
+	{
+		
+		var desEncryption = new DESEncryption ();
+		string mds = GenerateMD5 (key);
+		string vals = desEncryption.Encrypt(value, password);	
+		
+		PlayerPrefs.SetString (mds, vals);
+
+	}
+
+	public static string GetString (string key,string password=privateKey)
+	{
+		string val;
+		string mds = GenerateMD5 (key);
+		if (PlayerPrefs.HasKey (mds)) {
+			DESEncryption deseEncryption	= new DESEncryption();
+			string encryptedText = PlayerPrefs.GetString(mds);
+			string valued;
+			deseEncryption.TryDecrypt(encryptedText, password, out valued);		
+			val =  valued;
+		} else {
+			val = string.Empty;
+		}
+		
+		return val;
+	}
+	
+	public static string GetString (string key, string defaultValue,string password)
+	{
+		if (HasKey(key))
+			return GetString(key,password);
+		else
+			return defaultValue;
+		
+	}
+
+	public static bool HasKey (string key)
+	{
+
+		string mds = GenerateMD5 (key);
+		bool flag = PlayerPrefs.HasKey (mds);
+		return flag;
+	}
+
+	public static void SetBool (string key, bool value)
+	{
+
+		SetString (key,value.ToString(),privateKey);
+	}
+
+	public static bool GetBool (string key)
+	{
+
+		bool flag = System.Convert.ToBoolean(GetString (key,privateKey));
+		
+		
+		return flag;
+	}
+
+	private static string GenerateMD5 (string text)
+	{
+		var md5 = MD5.Create ();
+		byte[] input = Encoding.UTF8.GetBytes (text);
+		byte[] hash = md5.ComputeHash( input);
+		
+		StringBuilder sb = new StringBuilder ();
+		for (int i=0; i<hash.Length; i++) {
+			sb.Append (hash [i].ToString ("X2"));
+		}
+		return sb.ToString ();
+	}
+	
+	
+		
+}
