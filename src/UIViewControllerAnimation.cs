@@ -1,0 +1,4 @@
+public interface UIViewControllerAnimation
+{
+    void PlayNavigationAnimation(UINavigationController.NavigationType type);
+}
