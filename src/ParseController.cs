@@ -152,7 +152,7 @@ public class ParseController : Singleton<ParseController>
         Task<IEnumerable<ParseObject>> queryTask = null;
 
         if (ins != null) {
-            query = ParseObject.GetQuery("Leaderboard").OrderByDescending("score").WhereLessThan("score", ins.value.Score).Limit(2);
+            query = ParseObject.GetQuery("Leaderboard").OrderByDescending("score").WhereLessThan("score", ins.Score).Limit(2);
 
             queryTask = query.FindAsync();
 
@@ -165,7 +165,7 @@ public class ParseController : Singleton<ParseController>
 
             query = ParseObject.GetQuery("Leaderboard").OrderBy("score");
 
-            query = query.WhereGreaterThan("score", ins.value.Score).Limit(2);
+            query = query.WhereGreaterThan("score", ins.Score).Limit(2);
             query = query.WhereNotContainedIn("objectId", hash.Select(t => t.ObjectId));
 
             queryTask = query.FindAsync();

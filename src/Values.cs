@@ -18,7 +18,7 @@ public class Values {
 	/// <value>Модифицированное значение денег.</value>
 	public float Cash {
 		get {
-			return 9.998888e+08f;
+			return _cash;
 		}
 		set {
 			_cash = value;
