@@ -162,7 +162,7 @@ public class M2dGameplay : UIViewController, UIViewControllerAnimation
         if (localQuestion == null)
         {
             localQuestion = new List<Question>[questions.Length];
-            Array.Copy(questions, localQuestion, questions.Length);
+            for (int i = 0; i < questions.Length; i++) localQuestion[i] = new List<Question>(questions[i]);
             Question maxString = null;
             int count = 0;
             foreach (var item in localQuestion)
@@ -193,7 +193,7 @@ public class M2dGameplay : UIViewController, UIViewControllerAnimation
             localQuestion[index].RemoveAt(0);
             SaveOrGetGameSession(false);
         }
-        var ret = localQuestion[index].First();
+        var ret = localQuestion[index].FirstOrDefault();
         return ret;
     }
 
