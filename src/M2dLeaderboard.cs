@@ -20,7 +20,7 @@ public class M2dLeaderboard : BaseBehaviourScript, UIViewControllerAnimation {
 	{
         base.OnEnable();
         ParseController.Instance.OnLeaderboardRetrieve += OnLeaderboardRetrieve; 
-		cells = _content.GetComponentsInChildren<M2dPlayerInfoLeaderboard>().ToList();
+		cells = _content.GetComponentsInChildren<M2dPlayerInfoLeaderboard>(true).ToList();
     }
     IEnumerator loading()
 	{

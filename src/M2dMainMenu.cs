@@ -30,6 +30,7 @@ public class M2dMainMenu : UIViewController, UIViewControllerAnimation
 
     void OnDisable()
     {
+        SPFacebook.instance.OnPostingCompleteAction -= OnPost;
         btn_newGame.OnClick -= NewGame;
         btn_continue.OnClick -= Continue;
         btn_Leaderboard.OnClick -= Leaderboard;
