@@ -97,10 +97,7 @@ public class GameJobTests : GameTest
     [Fact]
     public void G5_AnEventAfterTheResultAppliesItsValues()
     {
-        Server("GameValues.json", Values(reputation: "-1"));
-        Server("questions.json", "[[" + Question("One?") + "]]");
-        Restart();
-        var screen = Play("tap btn_newGame", "tap btn_ok", "tap btn_play", "tap answer1", "tap btn_next");
+        var screen = AnswerOnce(Values(reputation: "-1"));
         Assert.Contains("Event: The city honours you as a good citizen. | +$500, +10 social life, +10 emotion | <Good citizenship>", screen);
         Assert.Contains("[sound] play once good citizenship", Output);
         screen = Play("tap btn_eventOk");
@@ -112,10 +109,7 @@ public class GameJobTests : GameTest
     [Fact]
     public void G6_GameOverByAgeShowsTheScoreSendsItAndDeletesThePlayer()
     {
-        Server("GameValues.json", Values(die: "1"));
-        Server("questions.json", "[[" + Question("One?") + "]]");
-        Restart();
-        var screen = Play("tap btn_newGame", "tap btn_ok", "tap btn_play", "tap answer1", "tap btn_next");
+        var screen = AnswerOnce(Values(die: "1"));
         Assert.Contains("GameOver: You have died because of old age", screen);
         Assert.EndsWith("Total: 110,000", Line(screen, "Stats"));
         Assert.Contains("[sound] play once game over", Output);
@@ -127,10 +121,7 @@ public class GameJobTests : GameTest
     [Fact]
     public void GameOverBySuicideComesThroughItsEvent()
     {
-        Server("GameValues.json", Values(suicide: "1"));
-        Server("questions.json", "[[" + Question("One?") + "]]");
-        Restart();
-        var screen = Play("tap btn_newGame", "tap btn_ok", "tap btn_play", "tap answer1", "tap btn_next");
+        var screen = AnswerOnce(Values(suicide: "1"));
         Assert.Contains("Event: Life got too heavy to bear.", screen);
         Assert.Contains("btn_back [disabled button]", screen);
         Assert.Contains("GameOver: You have died because of suicide", Play("tap btn_eventOk"));

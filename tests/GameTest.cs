@@ -55,6 +55,15 @@ public abstract class GameTest : IDisposable
         return Program.Screen();
     }
 
+    /// <summary>A new game of one plain question under these game values: the answer, then Next.</summary>
+    protected string AnswerOnce(string values)
+    {
+        Server("GameValues.json", values);
+        Server("questions.json", "[[" + Question("One?") + "]]");
+        Restart();
+        return Play("tap btn_newGame", "tap btn_ok", "tap btn_play", "tap answer1", "tap btn_next");
+    }
+
     protected static string Line(string screen, string start)
     {
         return screen.Split('\n').FirstOrDefault(l => l.StartsWith(start));

@@ -85,11 +85,11 @@ public class PartTests : GameTest
     {
         var solid = Defines.GetSolidTexture(Color.red);
         Assert.Equal(2, solid.width);
-        Assert.All(solid.GetPixels(), c => Assert.Equal(Color.red, c));
+        Assert.All(solid.GetPixels(0, 0, 2, 2), c => Assert.Equal(Color.red, c));
         var texture = new Texture2D(4, 2);
         texture.SetPixels(Enumerable.Range(0, 8).Select(i => new Color(i / 8f, 0, 0)).ToArray());
         var sprite = Defines.TextureToTk2dsprite(texture);
-        Assert.Equal(texture.GetPixels(), Defines.SpriteToTexture(sprite).GetPixels());
+        Assert.Equal(texture.GetPixels(0, 0, 4, 2), Defines.SpriteToTexture(sprite).GetPixels(0, 0, 4, 2));
         sprite.transform.localPosition = new Vector3(10, 20);
         Assert.Equal(4, Defines.NodeWidth(sprite));
         Assert.Equal(2, Defines.NodeHeight(sprite));

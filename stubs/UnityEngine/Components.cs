@@ -39,7 +39,6 @@ namespace UnityEngine
             return block;
         }
 
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
         public void Apply() { }
     }
@@ -91,10 +90,7 @@ namespace UnityEngine
         public float deltaTime { get; set; }
     }
 
-    public class Collider : Component
-    {
-        public bool isTrigger { get; set; }
-    }
+    public class Collider : Component { }
 
     public class Collider2D : Behaviour
     {

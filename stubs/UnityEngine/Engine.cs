@@ -49,7 +49,6 @@ namespace UnityEngine
         public static void LoadLevel(int index)
         {
             foreach (var go in Roots.Where(go => !go.keep && !go.asset)) DestroyNow(go);
-            Application.loadedLevel = index;
             Deferred(levels[index]);
         }
 
@@ -341,7 +340,6 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; }
-        public static int loadedLevel { get; internal set; }
 
         /// <summary>GAME_DATA_PATH, or a folder under the user's local application data.</summary>
         public static string persistentDataPath

@@ -153,8 +153,10 @@ namespace UnityEngine
     {
         Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
-        public Vector3 localPosition = Vector3.zero;
-        public Vector3 localScale = Vector3.one;
+
+        public Transform() { localScale = Vector3.one; }
+        public Vector3 localPosition { get; set; }
+        public Vector3 localScale { get; set; }
 
         public Transform parent
         {
