@@ -116,6 +116,7 @@ namespace Parse
     {
         static readonly Queue<Action> requests = new Queue<Action>();
         static ParseServer instance;
+        static string seeded;
 
         internal static string Folder
         {
@@ -123,6 +124,7 @@ namespace Parse
             {
                 string path = Environment.GetEnvironmentVariable("PARSE_DATA_PATH");
                 if (string.IsNullOrEmpty(path)) path = Path.Combine(Path.GetDirectoryName(Application.persistentDataPath), "parse");
+                if (path == seeded) return path;
                 string seed = Path.Combine(AppContext.BaseDirectory, "ParseSeed");
                 foreach (var file in Directory.GetFiles(seed, "*", SearchOption.AllDirectories))
                 {
@@ -131,7 +133,7 @@ namespace Parse
                     Directory.CreateDirectory(Path.GetDirectoryName(target));
                     File.Copy(file, target);
                 }
-                return path;
+                return seeded = path;
             }
         }
 
