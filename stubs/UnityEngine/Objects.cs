@@ -40,7 +40,7 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type)
         {
             return Engine.objects.Where(go => go.activeInHierarchy)
-                .SelectMany(go => go.components).FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+                .SelectMany(go => go.components).FirstOrDefault(type.IsInstanceOfType);
         }
     }
 
@@ -84,13 +84,13 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return GetComponents<T>().FirstOrDefault(); }
-        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
+        public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return transform.Subtree().Select(t => t.gameObject).Where(go => includeInactive || go.activeInHierarchy)
-                .SelectMany(go => go.components).Where(c => !c.destroyed).OfType<T>().ToArray();
+                .SelectMany(go => go.components).OfType<T>().ToArray();
         }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver, false); }
@@ -103,10 +103,7 @@ namespace UnityEngine
             bool received = false;
             if (activeInHierarchy)
             {
-                foreach (var c in components.ToArray())
-                {
-                    if (!c.destroyed) received |= Engine.Send(c, methodName, value, hasValue);
-                }
+                foreach (var c in components.ToArray()) received |= Engine.Send(c, methodName, value, hasValue);
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
