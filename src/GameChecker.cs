@@ -31,7 +31,7 @@ public class GameChecker {
 
         if (string.IsNullOrEmpty(jsonValuesString))
         {
-            string resoursePath = "GameValues.json";
+            string resoursePath = "GameValues";
             jsonValuesString = Resources.Load<TextAsset>(resoursePath).text;
         }
 
@@ -41,7 +41,7 @@ public class GameChecker {
 
         if(string.IsNullOrEmpty(jsonEventsString))
         {
-            string path = "GameEvents.json";
+            string path = "GameEvents";
             jsonEventsString = Resources.Load<TextAsset>(path).text;
         }
 

@@ -90,7 +90,7 @@ public class M2dGameplay : UIViewController, UIViewControllerAnimation
         path = Defines.GetFilePathWithName(fileName);
         if (!File.Exists(path))
         {
-            saveText = Resources.Load<TextAsset>(fileName).text;
+            saveText = Resources.Load<TextAsset>(Path.GetFileNameWithoutExtension(fileName)).text;
         }
         else
         {

@@ -54,7 +54,7 @@ public class Player {
         string jsonValuesString = PlayerPrefs.GetString ("GameStartValues", null);
 
         if (string.IsNullOrEmpty(jsonValuesString)){
-            string path = "GameStartVal.json";
+            string path = "GameStartVal";
             jsonValuesString = Resources.Load<TextAsset>(path).text;
         }
         

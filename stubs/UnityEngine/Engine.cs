@@ -374,11 +374,12 @@ namespace UnityEngine
 
     public static class Resources
     {
-        /// <summary>Reads the file of that name from the Resources folder beside the program.</summary>
+        /// <summary>Reads the file of that name, given without its extension, from the Resources folder beside the program.</summary>
         public static T Load<T>(string path) where T : Object
         {
-            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-            return File.Exists(file) ? new TextAsset { name = path, text = File.ReadAllText(file) } as T : null;
+            string file = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"))
+                .FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == path);
+            return file != null ? new TextAsset { name = path, text = File.ReadAllText(file) } as T : null;
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
