@@ -51,13 +51,14 @@ public class GameChecker {
     public bool UpdateValueFromJSON(string json) {
         if (!string.IsNullOrEmpty(json)) {
 
-            if (!json.Equals(PlayerPrefs.GetString("GameChecker", string.Empty))) {
-                PlayerPrefs.SetString("GameChecker", json);
-            }
             try {
                 parseValuesJson = JsonConvert.DeserializeObject<Dictionary<string, ArrayList[]>>(json);
             } catch (Exception e) {
                 Debug.Log(e.Message);
+                return false;
+            }
+            if (!json.Equals(PlayerPrefs.GetString("GameChecker", string.Empty))) {
+                PlayerPrefs.SetString("GameChecker", json);
             }
             
             return true;
@@ -68,14 +69,15 @@ public class GameChecker {
     public bool UpdateEventFromJSON(string json) {
         if (!string.IsNullOrEmpty(json)) {
 
-            if (!json.Equals(PlayerPrefs.GetString("GameEventChecker", string.Empty))) {
-                PlayerPrefs.SetString("GameEventChecker", json);
-            }
             try {
                 parseEventsJson = JsonConvert.DeserializeObject<Dictionary<GameEvent.Type, GameEvent>>(json);
             }
             catch (Exception e) {
                 Debug.Log(e.Message);
+                return false;
+            }
+            if (!json.Equals(PlayerPrefs.GetString("GameEventChecker", string.Empty))) {
+                PlayerPrefs.SetString("GameEventChecker", json);
             }
             
             return true;

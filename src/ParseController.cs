@@ -62,6 +62,7 @@ public class ParseController : Singleton<ParseController>
 		while(!queryTask.IsCompleted) {
 			yield return null;
 		}
+		if (IsTaskProcessed(queryTask) != TaskResult.Completed) yield break;
 
 		var obj = queryTask.Result;
 
@@ -77,20 +78,20 @@ public class ParseController : Singleton<ParseController>
 		// объект значений
 		CoroutineWithData cd = new CoroutineWithData (this, getFile (className, "UKzHpad3Jd"));
 		yield return cd.coroutine;
-		if (((WWW)cd.result).isDone) {
+		if (cd.result != null && ((WWW)cd.result).isDone && string.IsNullOrEmpty(((WWW)cd.result).error)) {
 			GameChecker.Instance.UpdateValueFromJSON (((WWW)cd.result).text);
 		}
 		// объект событий
 		cd = new CoroutineWithData (this, getFile (className, "WwiBqeh1bD"));
 		yield return cd.coroutine;
-		if (((WWW)cd.result).isDone) {
+		if (cd.result != null && ((WWW)cd.result).isDone && string.IsNullOrEmpty(((WWW)cd.result).error)) {
 			GameChecker.Instance.UpdateEventFromJSON (((WWW)cd.result).text);
 		}
 
 		// объект стартовых значений
 		cd = new CoroutineWithData (this, getFile (className, "siwpboQWo8"));
 		yield return cd.coroutine;
-		if (((WWW)cd.result).isDone) {
+		if (cd.result != null && ((WWW)cd.result).isDone && string.IsNullOrEmpty(((WWW)cd.result).error)) {
 			PlayerPrefs.SetString ("GameStartValues", ((WWW)cd.result).text);
 		}
 
@@ -98,7 +99,7 @@ public class ParseController : Singleton<ParseController>
 		// объект вопросов
 		cd = new CoroutineWithData (this, getFile (className, "0wrdGzg9CZ"));
 		yield return cd.coroutine;
-		if (((WWW)cd.result).isDone) {
+		if (cd.result != null && ((WWW)cd.result).isDone && string.IsNullOrEmpty(((WWW)cd.result).error)) {
 			string fileNameBase = Defines.GetFilePathWithName(FILE_NAME);
 
 			if (!File.Exists (fileNameBase) || (File.Exists (fileNameBase) && !CompareMD5 (((WWW)cd.result).bytes, File.ReadAllBytes (fileNameBase)))) {

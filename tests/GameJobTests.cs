@@ -24,6 +24,27 @@ public class GameJobTests : GameTest
     }
 
     [Fact]
+    public void BootKeepsWhatTheGameHadWhenADownloadFailsOrIsMalformed()
+    {
+        Server("GameStartVal.json", "{\"Age\":33,\"Health\":60}");
+        Restart();
+        string rows = Path.Combine(dir, "parse", "JSONValues"), missing = "{\"json\":{\"__type\":\"File\",\"name\":\"missing.json\"}}";
+        File.WriteAllText(Path.Combine(rows, "0wrdGzg9CZ.json"), missing);
+        File.WriteAllText(Path.Combine(rows, "siwpboQWo8.json"), missing);
+        Server("GameValues.json", "{bad");
+        Server("GameEvents.json", "{bad");
+        Restart();
+        Assert.DoesNotContain("{bad", File.ReadAllText(Path.Combine(dir, "data", "PlayerPrefs.json")));
+        Restart();
+        var screen = Play("tap btn_newGame", "tap btn_ok", "tap btn_play");
+        Assert.StartsWith("Values: Player | Age: 33 | Health: 60", Line(screen, "Values"));
+        Assert.Matches("answer1 \\[button\\]: \\w", screen);
+        File.Delete(Path.Combine(rows, "WwiBqeh1bD.json"));
+        Restart();
+        Assert.DoesNotContain("[exception]", Output);
+    }
+
+    [Fact]
     public void G2_MenuStartsTheMusicAndItsButtonsShareAndRate()
     {
         Restart();
