@@ -240,7 +240,7 @@ public class M2dGameplay : UIViewController, UIViewControllerAnimation
         m_topPanel.SetValues(beforeVal, Player.Instance.value);
         Player.Instance.Save();
         bool isGameover = false;
-        isGameover = GameChecker.Instance.IsGameOver(Player.Instance.value + val);
+        isGameover = GameChecker.Instance.IsGameOver(Player.Instance.value);
         PlayerPrefs.SetString("GameOverType", "Age");
         PlayerPrefsX.SetBool("isGameover", isGameover);
         m_topPanel.interactable = false;

@@ -130,7 +130,9 @@ public class GameJobTests : GameTest
     [Fact]
     public void G6_GameOverByAgeShowsTheScoreSendsItAndDeletesThePlayer()
     {
-        var screen = AnswerOnce(Values(die: "1"));
+        var screen = AnswerOnce(Values().Replace("[[0,100],[0,30,50,100],[0]]", "[[0,30,100],[0,30,50,100],[0,1]]"));
+        Assert.Contains("answer1 [button]", screen);
+        screen = Play("tap answer1", "tap btn_next");
         Assert.Contains("GameOver: You have died because of old age", screen);
         Assert.EndsWith("Total: 110,000", Line(screen, "Stats"));
         Assert.Contains("[sound] play once game over", Output);
