@@ -62,7 +62,8 @@ public static class SecurePlayerPrefs
 	public static bool GetBool (string key)
 	{
 
-		bool flag = System.Convert.ToBoolean(GetString (key,privateKey));
+		bool flag;
+		bool.TryParse(GetString (key,privateKey), out flag);
 		
 		
 		return flag;

@@ -32,6 +32,7 @@ public class PartTests : GameTest
         SecurePlayerPrefs.SetBool("flag", true);
         Assert.Equal("secret", SecurePlayerPrefs.GetString("name"));
         Assert.True(SecurePlayerPrefs.GetBool("flag"));
+        Assert.False(SecurePlayerPrefs.GetBool("never set"));
         Assert.Equal("fallback", SecurePlayerPrefs.GetString("missing", "fallback", "pw"));
         Assert.False(PlayerPrefs.HasKey("name"));
         Assert.DoesNotContain("secret", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")));
