@@ -156,7 +156,7 @@ public class tk2dUISwitchButton : MonoBehaviourExt
     
     
     void ScrollTrackButtonDown() {
-		ScrollToPosition(CalculateClickWorldPos(barUIItem) - (Vector3)(Vector3.right * thumbLength / 2f));
+		ScrollToPosition(CalculateClickWorldPos(barUIItem) - (Vector3)((scrollAxes == Axes.XAxis ? Vector3.right : Vector3.down) * thumbLength / 2f));
 		StartCoroutine(ReturnToPosition());
     }
     
@@ -164,7 +164,7 @@ public class tk2dUISwitchButton : MonoBehaviourExt
     {
 		while(this.Value != Convert.ToInt16(isOn) && !isScrollThumbButtonDown) 
 		{
-			Value += speed * Time.deltaTime * (isOn ? 1:-1);
+			Value += speed * tk2dUITime.deltaTime * (isOn ? 1:-1);
 			yield return null;
 		}
 	}

@@ -206,6 +206,14 @@ public class PartTests : GameTest
         Assert.False(button.IsOn);
         Assert.Equal(0, button.thumbTransform.localPosition.x);
         Assert.Equal(2, toggled);
+        Time.timeScale = 0;
+        manager.Press(button.thumbBtn, camera.WorldToScreenPoint(new Vector3(0, 0)));
+        Engine.Step(0.1f);
+        manager.Drag(camera.WorldToScreenPoint(new Vector3(30, 0)));
+        Engine.Step(0.1f);
+        manager.Release();
+        Engine.Run(1);
+        Assert.Equal(0, button.thumbTransform.localPosition.x);
     }
 
     [Fact]

@@ -37,6 +37,7 @@ namespace UnityEngine
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 back { get { return new Vector3(0, 0, -1); } }
         public static Vector3 right { get { return new Vector3(1, 0, 0); } }
+        public static Vector3 down { get { return new Vector3(0, -1, 0); } }
         public float magnitude { get { return Mathf.Sqrt(Dot(this, this)); } }
 
         public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
