@@ -16,12 +16,14 @@ public class EasySerializer
     {
         SetEnvironmentVariables();
 
-        Stream stream = File.Open(filePath, FileMode.Create);
-        BinaryFormatter bFormatter = new BinaryFormatter();
-        bFormatter.Binder = new VersionDeserializationBinder();
-        bFormatter.Serialize(stream, serializableObject);
+        using (Stream stream = File.Open(filePath, FileMode.Create))
+        {
+            BinaryFormatter bFormatter = new BinaryFormatter();
+            bFormatter.Binder = new VersionDeserializationBinder();
+            bFormatter.Serialize(stream, serializableObject);
 
-        stream.Close();
+            stream.Close();
+        }
     }
 
     /// <summary>
@@ -56,8 +58,12 @@ public class EasySerializer
 
         BinaryFormatter bFormatter = new BinaryFormatter();
         bFormatter.Binder = new VersionDeserializationBinder();
-        object obj = bFormatter.Deserialize(stream);
-        stream.Close();
+        object obj;
+        using (stream)
+        {
+            obj = bFormatter.Deserialize(stream);
+            stream.Close();
+        }
 
         return obj;
     }
