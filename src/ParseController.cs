@@ -78,20 +78,20 @@ public class ParseController : Singleton<ParseController>
 		// объект значений
 		CoroutineWithData cd = new CoroutineWithData (this, getFile (className, "UKzHpad3Jd"));
 		yield return cd.coroutine;
-		if (cd.result != null && ((WWW)cd.result).isDone && string.IsNullOrEmpty(((WWW)cd.result).error)) {
+		if (Downloaded(cd.result)) {
 			GameChecker.Instance.UpdateValueFromJSON (((WWW)cd.result).text);
 		}
 		// объект событий
 		cd = new CoroutineWithData (this, getFile (className, "WwiBqeh1bD"));
 		yield return cd.coroutine;
-		if (cd.result != null && ((WWW)cd.result).isDone && string.IsNullOrEmpty(((WWW)cd.result).error)) {
+		if (Downloaded(cd.result)) {
 			GameChecker.Instance.UpdateEventFromJSON (((WWW)cd.result).text);
 		}
 
 		// объект стартовых значений
 		cd = new CoroutineWithData (this, getFile (className, "siwpboQWo8"));
 		yield return cd.coroutine;
-		if (cd.result != null && ((WWW)cd.result).isDone && string.IsNullOrEmpty(((WWW)cd.result).error)) {
+		if (Downloaded(cd.result)) {
 			PlayerPrefs.SetString ("GameStartValues", ((WWW)cd.result).text);
 		}
 
@@ -99,7 +99,7 @@ public class ParseController : Singleton<ParseController>
 		// объект вопросов
 		cd = new CoroutineWithData (this, getFile (className, "0wrdGzg9CZ"));
 		yield return cd.coroutine;
-		if (cd.result != null && ((WWW)cd.result).isDone && string.IsNullOrEmpty(((WWW)cd.result).error)) {
+		if (Downloaded(cd.result)) {
 			string fileNameBase = Defines.GetFilePathWithName(FILE_NAME);
 
 			if (!File.Exists (fileNameBase) || (File.Exists (fileNameBase) && !CompareMD5 (((WWW)cd.result).bytes, File.ReadAllBytes (fileNameBase)))) {
@@ -109,6 +109,12 @@ public class ParseController : Singleton<ParseController>
 					OnQuestionsRetrieve(string.Empty);
 			}
 		}
+    }
+
+    // a request that came back whole; a failed query leaves no request
+    private bool Downloaded(object result) {
+        WWW request = result as WWW;
+        return request != null && request.isDone && string.IsNullOrEmpty(request.error);
     }
 
     private bool CompareMD5(byte[] a, byte[] b) {
