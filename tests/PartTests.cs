@@ -197,22 +197,21 @@ public class PartTests : GameTest
         Assert.True(button.IsOn);
         Assert.True(button.onStateGO.activeSelf);
         Assert.Equal(80, button.thumbTransform.localPosition.x);
-        manager.Press(button.thumbBtn, camera.WorldToScreenPoint(new Vector3(80, 0)));
-        Engine.Step(0.1f);
-        manager.Drag(camera.WorldToScreenPoint(new Vector3(10, 0)));
-        Engine.Step(0.1f);
-        manager.Release();
-        Engine.Run(1);
+        Action<float, float> dragThumb = (from, to) =>
+        {
+            manager.Press(button.thumbBtn, camera.WorldToScreenPoint(new Vector3(from, 0)));
+            Engine.Step(0.1f);
+            manager.Drag(camera.WorldToScreenPoint(new Vector3(to, 0)));
+            Engine.Step(0.1f);
+            manager.Release();
+            Engine.Run(1);
+        };
+        dragThumb(80, 10);
         Assert.False(button.IsOn);
         Assert.Equal(0, button.thumbTransform.localPosition.x);
         Assert.Equal(2, toggled);
         Time.timeScale = 0;
-        manager.Press(button.thumbBtn, camera.WorldToScreenPoint(new Vector3(0, 0)));
-        Engine.Step(0.1f);
-        manager.Drag(camera.WorldToScreenPoint(new Vector3(30, 0)));
-        Engine.Step(0.1f);
-        manager.Release();
-        Engine.Run(1);
+        dragThumb(0, 30);
         Assert.Equal(0, button.thumbTransform.localPosition.x);
     }
 
