@@ -8,7 +8,7 @@ using Xunit;
 public class GameJobTests : GameTest
 {
     [Fact]
-    public void G1_BootAppliesTheFourDownloadedObjectsThenShowsTheMenu()
+    public void BootAppliesTheFourDownloadedObjectsThenShowsTheMenu()
     {
         Server("GameValues.json", Values());
         Server("GameEvents.json", "{\"Suicide\":{\"typeEvent\":\"Suicide\",\"description\":\"Downloaded\"}}");
@@ -45,7 +45,7 @@ public class GameJobTests : GameTest
     }
 
     [Fact]
-    public void G2_MenuStartsTheMusicAndItsButtonsShareAndRate()
+    public void MenuStartsTheMusicAndItsButtonsShareAndRate()
     {
         Restart();
         Assert.Contains("btn_continue [disabled button]: Continue", Program.Screen());
@@ -58,7 +58,7 @@ public class GameJobTests : GameTest
     }
 
     [Fact]
-    public void G3_NewGameRefusesAnEmojiThenCreatesThePlayer()
+    public void NewGameRefusesAnEmojiThenCreatesThePlayer()
     {
         Restart();
         var screen = Play("tap btn_newGame", "type inputName B☀o🌀b😀", "tap female");
@@ -83,7 +83,7 @@ public class GameJobTests : GameTest
     }
 
     [Fact]
-    public void G4_ATurnShowsTheQuestionTheResultCountingUpAndTheNextQuestion()
+    public void ATurnShowsTheQuestionTheResultCountingUpAndTheNextQuestion()
     {
         Server("GameValues.json", Values(career: "2"));
         Server("questions.json", "[[" + Question("One?", "{\"Cash\":200,\"Health\":-5}") + "," + Question("Two?", "{\"Cash\":200,\"Health\":-5}") + "]]");
@@ -116,7 +116,7 @@ public class GameJobTests : GameTest
     }
 
     [Fact]
-    public void G5_AnEventAfterTheResultAppliesItsValues()
+    public void AnEventAfterTheResultAppliesItsValues()
     {
         var screen = AnswerOnce(Values(reputation: "-1"));
         Assert.Contains("Event: The city honours you as a good citizen. | +$500, +10 social life, +10 emotion | <Good citizenship>", screen);
@@ -128,7 +128,7 @@ public class GameJobTests : GameTest
     }
 
     [Fact]
-    public void G6_GameOverByAgeShowsTheScoreSendsItAndDeletesThePlayer()
+    public void GameOverByAgeShowsTheScoreSendsItAndDeletesThePlayer()
     {
         var screen = AnswerOnce(Values().Replace("[[0,100],[0,30,50,100],[0]]", "[[0,30,100],[0,30,50,100],[0,1]]"));
         Assert.Contains("answer1 [button]", screen);
@@ -151,7 +151,7 @@ public class GameJobTests : GameTest
     }
 
     [Fact]
-    public void G7_ALaterRunContinuesTheSavedPlayerAndItsQuestions()
+    public void ALaterRunContinuesTheSavedPlayerAndItsQuestions()
     {
         Server("GameValues.json", Values());
         Server("questions.json", "[[" + Question("One?") + "," + Question("Two?") + "," + Question("Three?") + "]]");
@@ -166,7 +166,7 @@ public class GameJobTests : GameTest
     }
 
     [Fact]
-    public void G8_BackAsksFirstAndOnlyYesGoesToTheMenu()
+    public void BackAsksFirstAndOnlyYesGoesToTheMenu()
     {
         Restart();
         var screen = Play("tap btn_newGame", "tap btn_ok", "tap btn_back");
@@ -180,7 +180,7 @@ public class GameJobTests : GameTest
     }
 
     [Fact]
-    public void G9_LeaderboardShowsTheNeighboursAndTheTopSortedWithTheOwnRowMarked()
+    public void LeaderboardShowsTheNeighboursAndTheTopSortedWithTheOwnRowMarked()
     {
         Restart();
         Play("tap btn_Leaderboard", "tap btn_back");
@@ -207,7 +207,7 @@ public class GameJobTests : GameTest
     }
 
     [Fact]
-    public void G10_SettingsAreKeptAcrossRunsAndGateMusicAndSound()
+    public void SettingsAreKeptAcrossRunsAndGateMusicAndSound()
     {
         Restart();
         Play("tap btn_settings", "tap tgl_music", "tap tgl_sound", "tap btn_close");

@@ -26,7 +26,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P1_SecurePlayerPrefsKeepsEncryptedValuesUnderHashedKeys()
+    public void SecurePlayerPrefsKeepsEncryptedValuesUnderHashedKeys()
     {
         SecurePlayerPrefs.SetString("name", "secret");
         SecurePlayerPrefs.SetBool("flag", true);
@@ -53,7 +53,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P2_SerializersRoundTripAndMissingFilesGiveNothing()
+    public void SerializersRoundTripAndMissingFilesGiveNothing()
     {
         string file = Path.Combine(dir, "q.data"), xml = Path.Combine(dir, "v.xml");
         EasySerializer.SerializeObjectToFile(new[] { new List<Question> { new Question { Text = "Q" } } }, file);
@@ -67,7 +67,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P2_DefinesDelayAssertAndAngle()
+    public void DefinesDelayAssertAndAngle()
     {
         bool called = false;
         new GameObject("host").AddComponent<Listener>().StartCoroutine(Defines.Delay(1f, () => called = true));
@@ -82,7 +82,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P2_DefinesTexturesSpritesAndNodeGeometry()
+    public void DefinesTexturesSpritesAndNodeGeometry()
     {
         var solid = Defines.GetSolidTexture(Color.red);
         Assert.Equal(2, solid.width);
@@ -100,7 +100,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P3_CCRefReadsAndWritesThroughItsAccessors()
+    public void CCRefReadsAndWritesThroughItsAccessors()
     {
         int x = 1;
         var reference = CCRef<int>.create(() => x, v => x = v);
@@ -113,7 +113,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P4_TriggerHelperForwardsTriggersToItsListener()
+    public void TriggerHelperForwardsTriggersToItsListener()
     {
         var listener = new GameObject("listener").AddComponent<Listener>();
         var body = new GameObject("body");
@@ -131,7 +131,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P5_FollowTransformFollowsTheChosenAxes()
+    public void FollowTransformFollowsTheChosenAxes()
     {
         var target = new GameObject("target").transform;
         var follower = Inactive<FollowTransform>("follower");
@@ -143,7 +143,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P6_GizmoDrawsItsWireSphereInTheGizmoPass()
+    public void GizmoDrawsItsWireSphereInTheGizmoPass()
     {
         var gizmo = new GameObject("gizmo").AddComponent<Gizmo>();
         gizmo.transform.position = new Vector3(1, 2);
@@ -156,7 +156,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P7_TexturePackerExportBecomesASpriteCollection()
+    public void TexturePackerExportBecomesASpriteCollection()
     {
         const string plist = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><plist version=\"1.0\"><dict><key>frames</key><dict>" +
             "<key>b.png</key><dict><key>frame</key><string>{{10,0},{20,30}}</string><key>rotated</key><true/>" +
@@ -173,7 +173,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P8_SwitchButtonTurnsOnByATapOnTheTrackAndOffByADragOfTheThumb()
+    public void SwitchButtonTurnsOnByATapOnTheTrackAndOffByADragOfTheThumb()
     {
         var camera = new GameObject("camera").AddComponent<Camera>();
         new GameObject("ui").AddComponent<tk2dUIManager>().UICamera = camera;
@@ -216,7 +216,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P9_ColorTintFollowsPressReleaseAndDisable()
+    public void ColorTintFollowsPressReleaseAndDisable()
     {
         var tint = Inactive<tk2dUIColorTintItem>("tint");
         tint.uiItem = tint.gameObject.AddComponent<tk2dUIItem>();
@@ -235,7 +235,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P10_UISpriteAnimatorRunsOnUnscaledTime()
+    public void UISpriteAnimatorRunsOnUnscaledTime()
     {
         new GameObject("ui").AddComponent<tk2dUIManager>();
         var ui = new GameObject("ui animation").AddComponent<tk2dUISpriteAnimator>();
@@ -247,7 +247,7 @@ public class PartTests : GameTest
     }
 
     [Fact]
-    public void P11_BackgroundPicksTheSpriteByBracketAndScreenAspect()
+    public void BackgroundPicksTheSpriteByBracketAndScreenAspect()
     {
         Server("GameValues.json", Values(years: "20"));
         Screen.SetResolution(1536, 2048, true);
