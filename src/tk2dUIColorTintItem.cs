@@ -20,10 +20,10 @@ public class tk2dUIColorTintItem : tk2dUIBaseItemControl
 		if (uiItem)
         {
             currentState = uiItem.enabled;
-            uiItem.OnDown += PlayDownSound;
-            uiItem.OnUp += PlayUpSound;
-            uiItem.OnClick += PlayClickSound;
-            uiItem.OnRelease += PlayReleaseSound;
+            uiItem.OnDown += ButtonDown;
+            uiItem.OnUp += ButtonUp;
+            uiItem.OnClick += ButtonClick;
+            uiItem.OnRelease += ButtonRelease;
 
             TargetGraphics.color = (currentState == false) ? DisabledColor : NormalColor;
         }
@@ -34,14 +34,14 @@ public class tk2dUIColorTintItem : tk2dUIBaseItemControl
 	{
         if (uiItem)
         {
-            uiItem.OnDown -= PlayDownSound;
-            uiItem.OnUp -= PlayUpSound;
-            uiItem.OnClick -= PlayClickSound;
-            uiItem.OnRelease -= PlayReleaseSound;
+            uiItem.OnDown -= ButtonDown;
+            uiItem.OnUp -= ButtonUp;
+            uiItem.OnClick -= ButtonClick;
+            uiItem.OnRelease -= ButtonRelease;
         }
 	}
 
-    void PlayDownSound()
+    void ButtonDown()
     {
         if (uiItem.enabled == false)
             return;
@@ -49,15 +49,15 @@ public class tk2dUIColorTintItem : tk2dUIBaseItemControl
         TargetGraphics.color = PressedColor;
     }
     
-    void PlayUpSound() {
+    void ButtonUp() {
 
     }
 		
-	void PlayClickSound() {
+	void ButtonClick() {
 
 	}
 
-	void PlayReleaseSound()
+	void ButtonRelease()
 	{
         if (uiItem.enabled == false)
             return;
