@@ -16,7 +16,7 @@ public class M2dBackground : MonoBehaviourExt
     public void UpdateSprite(int index)
     {
         index = Mathf.Clamp(index, 0, iPhoneBacks.Length - 1);
-        float p = (float)Screen.width / (float)Screen.height;
+        float p = (float)Screen.width / Screen.height;
         Sprite selsprite = null;
         if (p < 0.7f)
         {

@@ -50,11 +50,11 @@ public class M2dPlayerInfoLeaderboard : M2dPlayerInfo
         string ret = string.Empty;
         if (Mathf.Abs(num) >= 1000000) //Millions
         {
-            ret = ((num / 1000000f)).ToString(format) + "M";
+            ret = (num / 1000000f).ToString(format) + "M";
         }
         else if (Mathf.Abs(num) >= 1000) //Thousands
         {
-            ret = ((num / 1000f)).ToString(format) + "K";
+            ret = (num / 1000f).ToString(format) + "K";
         }
         else
         {

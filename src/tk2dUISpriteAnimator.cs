@@ -5,6 +5,6 @@ public class tk2dUISpriteAnimator : tk2dSpriteAnimator
 {
 	public override void LateUpdate() 
 	{
-		UpdateAnimation((tk2dUITime.deltaTime));
+		UpdateAnimation(tk2dUITime.deltaTime);
 	}
 }

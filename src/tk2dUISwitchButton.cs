@@ -156,7 +156,7 @@ public class tk2dUISwitchButton : MonoBehaviourExt
     
     
     void ScrollTrackButtonDown() {
-		ScrollToPosition(CalculateClickWorldPos(barUIItem) - (Vector3)((scrollAxes == Axes.XAxis ? Vector3.right : Vector3.down) * thumbLength / 2f));
+		ScrollToPosition(CalculateClickWorldPos(barUIItem) - (scrollAxes == Axes.XAxis ? Vector3.right : Vector3.down) * thumbLength / 2f);
 		StartCoroutine(ReturnToPosition());
     }
     

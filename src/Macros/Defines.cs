@@ -228,14 +228,14 @@ public static T DeSerializeObject<T>(string fileName)
             }
             finally
             {
-                if (reader != null) ((IDisposable)reader).Dispose();
+                if (reader != null) reader.Dispose();
             }
 
             stringReader.Close();
         }
         finally
         {
-            if (stringReader != null) ((IDisposable)stringReader).Dispose();
+            if (stringReader != null) stringReader.Dispose();
         }
         
     }
