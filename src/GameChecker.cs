@@ -31,8 +31,7 @@ public class GameChecker {
 
         if (string.IsNullOrEmpty(jsonValuesString))
         {
-            string resoursePath = "GameValues";
-            jsonValuesString = Resources.Load<TextAsset>(resoursePath).text;
+            jsonValuesString = Resources.Load<TextAsset>("GameValues").text;
         }
 
         UpdateValueFromJSON(jsonValuesString);
@@ -41,8 +40,7 @@ public class GameChecker {
 
         if(string.IsNullOrEmpty(jsonEventsString))
         {
-            string path = "GameEvents";
-            jsonEventsString = Resources.Load<TextAsset>(path).text;
+            jsonEventsString = Resources.Load<TextAsset>("GameEvents").text;
         }
 
         UpdateEventFromJSON(jsonEventsString);
@@ -205,9 +203,7 @@ public class GameChecker {
 		/// если все в порядке - такая смерть вероятнее в старости
 		// шанс смерти
         
-		object obj = null;
-
-        obj = GetModifiedVals ("Emotion", player.value.Emotion);
+        object obj = GetModifiedVals ("Emotion", player.value.Emotion);
 
 		float chance = Convert.ToSingle (obj);
 

@@ -193,8 +193,7 @@ public class M2dGameplay : UIViewController, UIViewControllerAnimation
             localQuestion[index].RemoveAt(0);
             SaveOrGetGameSession(false);
         }
-        var ret = localQuestion[index].FirstOrDefault();
-        return ret;
+        return localQuestion[index].FirstOrDefault();
     }
 
     void SaveOrGetGameSession(bool get = false)
@@ -239,8 +238,7 @@ public class M2dGameplay : UIViewController, UIViewControllerAnimation
         GameChecker.Instance.UpdateValues(Player.Instance, null);
         m_topPanel.SetValues(beforeVal, Player.Instance.value);
         Player.Instance.Save();
-        bool isGameover = false;
-        isGameover = GameChecker.Instance.IsGameOver(Player.Instance.value);
+        bool isGameover = GameChecker.Instance.IsGameOver(Player.Instance.value);
         PlayerPrefs.SetString("GameOverType", "Age");
         PlayerPrefsX.SetBool("isGameover", isGameover);
         m_topPanel.interactable = false;

@@ -54,8 +54,7 @@ public class Player {
         string jsonValuesString = PlayerPrefs.GetString ("GameStartValues", null);
 
         if (string.IsNullOrEmpty(jsonValuesString)){
-            string path = "GameStartVal";
-            jsonValuesString = Resources.Load<TextAsset>(path).text;
+            jsonValuesString = Resources.Load<TextAsset>("GameStartVal").text;
         }
         
 		_instance.value = JsonConvert.DeserializeObject<Values>(jsonValuesString);

@@ -26,9 +26,7 @@ public static class SecurePlayerPrefs
 		if (PlayerPrefs.HasKey (mds)) {
 			DESEncryption deseEncryption	= new DESEncryption();
 			string encryptedText = PlayerPrefs.GetString(mds);
-			string valued;
-			deseEncryption.TryDecrypt(encryptedText, password, out valued);		
-			val =  valued;
+			deseEncryption.TryDecrypt(encryptedText, password, out val);
 		} else {
 			val = string.Empty;
 		}
@@ -49,8 +47,7 @@ public static class SecurePlayerPrefs
 	{
 
 		string mds = GenerateMD5 (key);
-		bool flag = PlayerPrefs.HasKey (mds);
-		return flag;
+		return PlayerPrefs.HasKey (mds);
 	}
 
 	public static void SetBool (string key, bool value)

@@ -53,8 +53,7 @@ public class tk2dTexturePacker : MonoBehaviourExt
 			                            return arg.Split(',');
 		};
 		
-		Hashtable metadata = null ;
-		metadata  = ht["metadata"] as Hashtable ;
+		Hashtable metadata = ht["metadata"] as Hashtable ;
 		
 		string sizeString = metadata["size"] as string;
 		string[] vals = sizeString.Substring(1, sizeString.Length - 2).Split(',');

@@ -37,7 +37,7 @@ public class tk2dUISwitchButton : MonoBehaviourExt
         set {
 			percent = Mathf.Clamp(value, 0f, 1f);
 
-			IsOn = (percent >= 0.5f) ? true : false;
+			IsOn = percent >= 0.5f;
 
 			SetScrollThumbPosition();
         }

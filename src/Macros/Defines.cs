@@ -171,8 +171,7 @@ namespace Macros {
 	
 	    public static string GetFilePathWithName(string FILE_NAME)
 {
-    FILE_NAME = Application.persistentDataPath + "/" + FILE_NAME;
-    return FILE_NAME;
+    return Application.persistentDataPath + "/" + FILE_NAME;
 }
 public static void SerializeObject<T>(T serializableObject, string fileName)
 {
@@ -217,9 +216,7 @@ public static T DeSerializeObject<T>(string fileName)
         StringReader stringReader = new StringReader(docXmlString);
         try
         {
-            Type outType = typeof(T);
-
-            XmlSerializer serializer = new XmlSerializer(outType);
+            XmlSerializer serializer = new XmlSerializer(typeof(T));
             XmlReader reader = new XmlTextReader(stringReader) { XmlResolver = null };
             try
             {
