@@ -106,9 +106,9 @@ public class M2dPlayerInfo : MonoBehaviour
     {
         if (oldValue == null || newValue == null) return;
 
-        Values go = newValue - oldValue;
-        go *= val;
-        UpdateValues(oldValue + go);
+        Values change = newValue - oldValue;
+        change *= val;
+        UpdateValues(oldValue + change);
     }
 
     /// <summary>

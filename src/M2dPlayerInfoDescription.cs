@@ -8,14 +8,14 @@ public class M2dPlayerInfoDescription : M2dPlayerInfo
     /// </summary>
     public override void UpdateValues(Player ins, bool animated = false)
     {
-        var lst = GameChecker.Instance;
+        var checker = GameChecker.Instance;
 
         // The description is used as a format string, so it must not contain unescaped braces.
-        tm_health.text = string.Format(lst.DescriptionValue("Health", ins.value.Health));
-        tm_cash.text = string.Format(lst.DescriptionValue("Cash", ins.value.Cash));
-        tm_social.text = string.Format(lst.DescriptionValue("SocialLife", ins.value.SocialLife));
-        tm_emotion.text = string.Format(lst.DescriptionValue("Emotion", ins.value.Emotion));
-        tm_career.text = string.Format(lst.DescriptionValue("Career", ins.value.Career));
-        tm_reputation.text = string.Format(lst.DescriptionValue("Reputation", ins.value.Reputation));
+        tm_health.text = string.Format(checker.DescriptionValue("Health", ins.value.Health));
+        tm_cash.text = string.Format(checker.DescriptionValue("Cash", ins.value.Cash));
+        tm_social.text = string.Format(checker.DescriptionValue("SocialLife", ins.value.SocialLife));
+        tm_emotion.text = string.Format(checker.DescriptionValue("Emotion", ins.value.Emotion));
+        tm_career.text = string.Format(checker.DescriptionValue("Career", ins.value.Career));
+        tm_reputation.text = string.Format(checker.DescriptionValue("Reputation", ins.value.Reputation));
     }
 }

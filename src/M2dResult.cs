@@ -85,16 +85,16 @@ public class M2dResult : MonoBehaviourExt
     /// </summary>
     private void Show3Column(float val)
     {
-        Values go = player + answerV;
-        go *= val;
-        string val1 = column1(go, tm_text3[0].color, true);
+        Values sum = player + answerV;
+        sum *= val;
+        string val1 = column1(sum, tm_text3[0].color, true);
 
-        var val1s = val1.Split('\n');
+        var lines = val1.Split('\n');
     
         // Only six lines exist, so this array may hold at most six labels.
         for (int i = 0; i < tm_text3.Length; i++)
         {
-                tm_text3[i].text = val1s[i]; 
+                tm_text3[i].text = lines[i]; 
         }
 
     }
@@ -103,13 +103,13 @@ public class M2dResult : MonoBehaviourExt
     {
         string val2 = column2(answerV, tm_text2[0].color);
 
-        var val1s = val2.Split('\n');
+        var lines = val2.Split('\n');
 
         for (int i = 0; i < tm_text2.Length; i++)
         {
             // (int)val shows rows below val. At 2.7 the first two rows are shown, and the sixth
             // appears only when val reaches 6.
-            tm_text2[i].text = i < (int)val ? val1s[i] : string.Empty;
+            tm_text2[i].text = i < (int)val ? lines[i] : string.Empty;
         }
     }
 

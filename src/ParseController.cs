@@ -153,7 +153,7 @@ public class ParseController : Singleton<ParseController>
     }
 
     public IEnumerator GetLeaderboard(Player ins) {
-        List<ParseObject> hash = new List<ParseObject>();
+        List<ParseObject> rows = new List<ParseObject>();
         ParseQuery<ParseObject> query = null;
 
         Task<IEnumerable<ParseObject>> queryTask = null;
@@ -167,13 +167,13 @@ public class ParseController : Singleton<ParseController>
                 yield return null;
             }
 
-            hash.AddRange(queryTask.Result);
+            rows.AddRange(queryTask.Result);
 
 
             query = ParseObject.GetQuery("Leaderboard").OrderBy("score");
 
             query = query.WhereGreaterThan("score", ins.Score).Limit(2);
-            query = query.WhereNotContainedIn("objectId", hash.Select(t => t.ObjectId));
+            query = query.WhereNotContainedIn("objectId", rows.Select(t => t.ObjectId));
 
             queryTask = query.FindAsync();
 
@@ -181,11 +181,11 @@ public class ParseController : Singleton<ParseController>
                 yield return null;
             }
 
-			hash.AddRange(queryTask.Result);
+			rows.AddRange(queryTask.Result);
         }
 
-        query = ParseObject.GetQuery("Leaderboard").OrderByDescending("score").Limit(14 - hash.Count);
-        query = query.WhereNotContainedIn("objectId", hash.Select(t => t.ObjectId));
+        query = ParseObject.GetQuery("Leaderboard").OrderByDescending("score").Limit(14 - rows.Count);
+        query = query.WhereNotContainedIn("objectId", rows.Select(t => t.ObjectId));
         queryTask = query.FindAsync();
 
         while (!queryTask.IsCompleted)
@@ -193,9 +193,9 @@ public class ParseController : Singleton<ParseController>
             yield return null;
         }
 
-        hash.AddRange(queryTask.Result);
+        rows.AddRange(queryTask.Result);
 
-        IEnumerable<Player> tempPlayers = hash.Select(t=>ObjectExtension.Base64Decode<Player>(t["data"] as string));
+        IEnumerable<Player> tempPlayers = rows.Select(t=>ObjectExtension.Base64Decode<Player>(t["data"] as string));
         if (OnLeaderboardRetrieve != null)
             OnLeaderboardRetrieve(tempPlayers.ToList());
     }

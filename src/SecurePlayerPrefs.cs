@@ -12,21 +12,21 @@ public static class SecurePlayerPrefs
 	{
 		
 		var desEncryption = new DESEncryption ();
-		string mds = GenerateMD5 (key);
-		string vals = desEncryption.Encrypt(value, password);	
+		string hashedKey = GenerateMD5 (key);
+		string encryptedText = desEncryption.Encrypt(value, password);	
 		
-		PlayerPrefs.SetString (mds, vals);
+		PlayerPrefs.SetString (hashedKey, encryptedText);
 
 	}
 
 	public static string GetString (string key,string password=privateKey)
 	{
 		string val;
-		string mds = GenerateMD5 (key);
-		if (PlayerPrefs.HasKey (mds)) {
-			DESEncryption deseEncryption	= new DESEncryption();
-			string encryptedText = PlayerPrefs.GetString(mds);
-			deseEncryption.TryDecrypt(encryptedText, password, out val);
+		string hashedKey = GenerateMD5 (key);
+		if (PlayerPrefs.HasKey (hashedKey)) {
+			DESEncryption desEncryption	= new DESEncryption();
+			string encryptedText = PlayerPrefs.GetString(hashedKey);
+			desEncryption.TryDecrypt(encryptedText, password, out val);
 		} else {
 			val = string.Empty;
 		}
@@ -46,8 +46,8 @@ public static class SecurePlayerPrefs
 	public static bool HasKey (string key)
 	{
 
-		string mds = GenerateMD5 (key);
-		return PlayerPrefs.HasKey (mds);
+		string hashedKey = GenerateMD5 (key);
+		return PlayerPrefs.HasKey (hashedKey);
 	}
 
 	public static void SetBool (string key, bool value)

@@ -46,7 +46,7 @@ public class tk2dTexturePacker : MonoBehaviourExt
 		PListManager.LoadPlistFromText(texturePackerFileContents, ref ht);
 		
 		
-		Func<string, string[]> Expres = arg => 
+		Func<string, string[]> SplitValues = arg => 
 										{
 											arg = arg.Replace("}", string.Empty);
 			                            	arg = arg.Replace("{", string.Empty);
@@ -78,7 +78,7 @@ public class tk2dTexturePacker : MonoBehaviourExt
             isRotated.Add(rotated);
         
             s = frameItem["frame"] as string;
-            vals = Expres(s);
+            vals = SplitValues(s);
             s = vals[2];
             vals[2] = rotated ? vals[3] : vals[2];
             vals[3] = rotated ? s : vals[3];
@@ -89,11 +89,11 @@ public class tk2dTexturePacker : MonoBehaviourExt
             s = frameItem["sourceSize"] as string; 
 		    s = frameItem["sourceColorRect"] as string;
             // this value is *MANDATORY*..so dont make checkings..or check for null blablabla...
-            vals = Expres(s);
+            vals = SplitValues(s);
        
             s = frameItem["sourceSize"] as string;
-            vals[2] = Expres(s)[0];
-            vals[3] = Expres(s)[1];
+            vals[2] = SplitValues(s)[0];
+            vals[3] = SplitValues(s)[1];
             sourceSize.Set(int.Parse(vals[0]), int.Parse(vals[1]), int.Parse(vals[2]), int.Parse(vals[3]));
 
 		  	// add it to our lists

@@ -119,15 +119,15 @@ public class tk2dUISwitchButton : MonoBehaviourExt
     
     void ScrollToPosition(Vector3 worldPos) 
     {
-    	Vector3 temp = thumbTransform.parent.InverseTransformPoint(worldPos);
-    	float temp2 = 0;
+    	Vector3 localPos = thumbTransform.parent.InverseTransformPoint(worldPos);
+    	float distance = 0;
     	
 		if (scrollAxes == Axes.XAxis)
-			temp2 = temp.x;
+			distance = localPos.x;
 		else if(scrollAxes == Axes.YAxis)
-			temp2 = -temp.y;
+			distance = -localPos.y;
 		
-		Value = temp2 / (scrollBarLength - thumbLength);
+		Value = distance / (scrollBarLength - thumbLength);
     }
     
     
@@ -138,9 +138,9 @@ public class tk2dUISwitchButton : MonoBehaviourExt
 
 		isScrollThumbButtonDown = true;
 		
-		Vector3 temp = CalculateClickWorldPos(thumbBtn);
+		Vector3 clickPos = CalculateClickWorldPos(thumbBtn);
 		
-		moveThumbBtnOffset = thumbTransform.position - temp;
+		moveThumbBtnOffset = thumbTransform.position - clickPos;
 		moveThumbBtnOffset.z = 0f;         
     }
     

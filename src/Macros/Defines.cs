@@ -169,9 +169,9 @@ namespace Macros {
 	
 	
 	
-	    public static string GetFilePathWithName(string FILE_NAME)
+	    public static string GetFilePathWithName(string fileName)
 {
-    return Application.persistentDataPath + "/" + FILE_NAME;
+    return Application.persistentDataPath + "/" + fileName;
 }
 public static void SerializeObject<T>(T serializableObject, string fileName)
 {
